@@ -1,0 +1,46 @@
+using System.Linq;
+using UnityEngine;
+using UnityEngine.InputSystem;
+using Entities;
+using Interfaces;
+using Zenject;
+
+namespace Logic
+{
+    /// <summary>
+    /// Plain serialized logic with no MonoBehaviour lifecycle; Player injects it, and Construct
+    /// wires the use input and the hint.
+    /// </summary>
+    public class PlayerUseLogic : IPlayerLogic
+    {
+        [SerializeField] private InputActionReference _useReference;
+        [SerializeField] private UseBox _useBox;
+        [SerializeField] private GameObject _hint;
+        
+        private Player _player;
+
+        [Inject]
+        private void Construct(Player player)
+        {
+            _player = player;
+            
+            _useReference.action.performed += _ => Use();
+
+            _useBox.HasObjects += b => _hint.SetActive(b);
+        }
+
+
+        private void Use()
+        {
+            // Iterates a copy because each usable is removed from the live list inside the loop.
+            foreach (var usable in _useBox.Usables.ToList())
+            {
+                usable.Use();
+                _useBox.Usables.Remove(usable);
+            }
+            
+            // Hides the hint, since every usable in the box has been consumed.
+            _useBox.HasObjects(false);
+        }
+    }
+}
