@@ -12,6 +12,6 @@ namespace Data
         /// The lower bound keeps Volume above zero because VolumeSlider takes its logarithm.
         /// </summary>
         [Range(0.0001f, 1f)]
-        public float Volume;
+        public float Volume = 1f;
     }
 }

@@ -35,7 +35,7 @@ namespace Entities
 
             await Task.Delay(TimeSpan.FromSeconds(_transitionTime));
             
-            _clips[_currentIndex].gameObject.SetActive(true);
+            _clips[_currentIndex].gameObject.SetActive(false);
             _currentIndex = index;
         }
     }

@@ -7,7 +7,7 @@ using Zenject;
 namespace Entities
 {
     /// <summary>
-    /// Shows the saved volume and applies it to the mixer.
+    /// Shows the saved volume, applies it to the mixer and saves each change.
     /// </summary>
     public class VolumeSlider : MonoBehaviour
     {
@@ -29,6 +29,7 @@ namespace Entities
             // Converts linear volume to decibels. 1 gives 0 dB, 0.5 about -6 dB, 0.0001 gives -80
             // dB. Zero would give negative infinity.
             _mixer.SetFloat("MasterVolume", Mathf.Log10(volume) * 20);
+            _globalData.Edit<SettingsData>(x => x.Volume = volume);
         }
     }
 }

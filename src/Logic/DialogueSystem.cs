@@ -53,10 +53,10 @@ namespace Logic {
                 action.action.Enable();
             }
 
-            // Invoked before unsubscribing, so a callback that starts a new dialogue gets its
-            // handler added and then this line removes it.
-            _afterDialogueEvent?.Invoke();
+            // Unsubscribed before invoking, so a callback that starts a new dialogue keeps the
+            // handler it adds.
             _nextReplicaAction.action.performed -= IterateDialogue;
+            _afterDialogueEvent?.Invoke();
         }
 
         void IterateDialogue(InputAction.CallbackContext obj) {

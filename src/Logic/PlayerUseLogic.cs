@@ -11,6 +11,7 @@ namespace Logic
     /// Plain serialized logic with no MonoBehaviour lifecycle; Player injects it, and Construct
     /// wires the use input and the hint.
     /// </summary>
+    [System.Serializable]
     public class PlayerUseLogic : IPlayerLogic
     {
         [SerializeField] private InputActionReference _useReference;

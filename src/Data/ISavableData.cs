@@ -1,0 +1,9 @@
+namespace Data
+{
+    /// <summary>
+    /// Data that SaveSystem writes to the save file, as a block keyed by its type's name.
+    /// </summary>
+    public interface ISavableData
+    {
+    }
+}
