@@ -44,7 +44,7 @@ namespace Example
 
         public Scenes()
         {
-            SynchronizationContext.SetSynchronizationContext(_mainThread);
+            OnMainThread();
             SceneManager.sceneLoaded += Build;
             Application.quitting += OnQuit;
             var installer = new GameObject("ProjectContext").AddComponent<GlobalInstaller>();
@@ -67,8 +67,17 @@ namespace Example
 
         private void OnQuit() => HasQuit = true;
 
-        public GameObject Find(string name) =>
-            SceneManager.Objects.FirstOrDefault(o => o.name == name) ?? throw new CommandException($"unknown object {name}");
+        public GameObject Find(string name)
+        {
+            OnMainThread();
+            return SceneManager.Objects.FirstOrDefault(o => o.name == name) ?? throw new CommandException($"unknown object {name}");
+        }
+
+        /// <summary>
+        /// Game code that awaits comes back to this thread's queue, which frames run, even where a
+        /// caller (a test runner) set another context since the scenes were made.
+        /// </summary>
+        private void OnMainThread() => SynchronizationContext.SetSynchronizationContext(_mainThread);
 
         /// <summary>A button or scene event calling a public method of the object.</summary>
         public void Call(string name, string method, string argument = null)
@@ -81,8 +90,11 @@ namespace Example
 
         public void Release(string action) => InputOf(action).Release();
 
-        private InputAction InputOf(string name) =>
-            Actions.GetValueOrDefault(name) ?? throw new CommandException($"unknown action {name}");
+        private InputAction InputOf(string name)
+        {
+            OnMainThread();
+            return Actions.GetValueOrDefault(name) ?? throw new CommandException($"unknown action {name}");
+        }
 
         /// <summary>b's collider enters (or exits) a's trigger; both sides hear of it.</summary>
         public void Contact(string a, string b, bool enter)
@@ -135,6 +147,7 @@ namespace Example
         /// <summary>What is due runs, and behaviours that became active start.</summary>
         public void Frame()
         {
+            OnMainThread();
             _mainThread.RunPending();
             foreach (var o in SceneManager.Objects.Where(o => o.activeInHierarchy).ToList())
                 if (_started.Add(o))

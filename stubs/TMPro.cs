@@ -22,11 +22,7 @@ namespace TMPro
         public Color color
         {
             get => _color;
-            set
-            {
-                _color = value;
-                Screen.Print(this, $"colour {value}");
-            }
+            set => _color = Screen.Print(this, "colour", value);
         }
     }
 }

@@ -2,6 +2,8 @@
 // post-processing Volume (UnityEngine.Rendering). An action raises started, performed and canceled
 // only while enabled; the host presses and releases it in place of a device.
 using System;
+using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.InputSystem
 {
@@ -14,6 +16,7 @@ namespace UnityEngine.InputSystem
 
     public class InputAction
     {
+        private readonly List<Action<CallbackContext>> _started = new(), _performed = new(), _canceled = new();
         private object _value;
         private bool _inProgress;
 
@@ -22,7 +25,24 @@ namespace UnityEngine.InputSystem
         public string name { get; }
         public bool enabled { get; private set; }
 
-        public event Action<CallbackContext> started, performed, canceled;
+        /// <summary>A callback is held once: adding it again changes nothing.</summary>
+        public event Action<CallbackContext> started
+        {
+            add => Add(_started, value);
+            remove => _started.Remove(value);
+        }
+
+        public event Action<CallbackContext> performed
+        {
+            add => Add(_performed, value);
+            remove => _performed.Remove(value);
+        }
+
+        public event Action<CallbackContext> canceled
+        {
+            add => Add(_canceled, value);
+            remove => _canceled.Remove(value);
+        }
 
         public void Enable() => enabled = true;
 
@@ -40,9 +60,9 @@ namespace UnityEngine.InputSystem
         {
             if (!enabled) return;
             _value = value;
-            if (!_inProgress) started?.Invoke(new CallbackContext(InputActionPhase.Started));
+            if (!_inProgress) Raise(_started, InputActionPhase.Started);
             _inProgress = true;
-            performed?.Invoke(new CallbackContext(InputActionPhase.Performed));
+            Raise(_performed, InputActionPhase.Performed);
         }
 
         public void Release()
@@ -50,7 +70,17 @@ namespace UnityEngine.InputSystem
             if (!enabled || !_inProgress) return;
             _value = null;
             _inProgress = false;
-            canceled?.Invoke(new CallbackContext(InputActionPhase.Canceled));
+            Raise(_canceled, InputActionPhase.Canceled);
+        }
+
+        private static void Add(List<Action<CallbackContext>> callbacks, Action<CallbackContext> callback)
+        {
+            if (!callbacks.Contains(callback)) callbacks.Add(callback);
+        }
+
+        private static void Raise(List<Action<CallbackContext>> callbacks, InputActionPhase phase)
+        {
+            foreach (var callback in callbacks.ToList()) callback(new CallbackContext(phase));
         }
 
         public readonly struct CallbackContext

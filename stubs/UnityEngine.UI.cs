@@ -15,21 +15,13 @@ namespace UnityEngine.UI
         public Sprite sprite
         {
             get => _sprite;
-            set
-            {
-                _sprite = value;
-                Screen.Print(this, $"sprite {value}");
-            }
+            set => _sprite = Screen.Print(this, "sprite", value);
         }
 
         public float fillAmount
         {
             get => _fillAmount;
-            set
-            {
-                _fillAmount = value;
-                Screen.Print(this, $"fill {value:0.##}");
-            }
+            set => _fillAmount = Screen.Print(this, "fill", value);
         }
     }
 
@@ -47,8 +39,7 @@ namespace UnityEngine.UI
             {
                 value = System.Math.Clamp(value, 0, 1);
                 if (_value == value) return;
-                _value = value;
-                Screen.Print(this, $"value {value:0.##}");
+                _value = Screen.Print(this, "value", value);
                 onValueChanged.Invoke(value);
             }
         }
@@ -61,11 +52,7 @@ namespace UnityEngine.UI
         public bool interactable
         {
             get => _interactable;
-            set
-            {
-                _interactable = value;
-                Screen.Print(this, $"interactable {value}");
-            }
+            set => _interactable = Screen.Print(this, "interactable", value);
         }
     }
 }

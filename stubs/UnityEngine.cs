@@ -13,6 +13,13 @@ namespace UnityEngine
     internal static class Screen
     {
         internal static void Print(Object target, string what) => Console.WriteLine($"{target.name}: {what}");
+
+        /// <summary>Prints a property's new value and hands it back to be stored.</summary>
+        internal static T Print<T>(Object target, string property, T value)
+        {
+            Print(target, $"{property} {value}");
+            return value;
+        }
     }
 
     public class Object
@@ -228,7 +235,7 @@ namespace UnityEngine
         public static Color chartreuse => new(0.4980392f, 1, 0);
         public static Color crimson => new(0.8627451f, 0.07843138f, 0.2352941f);
 
-        public override string ToString() => $"#{(int)(r * 255):X2}{(int)(g * 255):X2}{(int)(b * 255):X2}";
+        public override string ToString() => $"#{(int)MathF.Round(r * 255):X2}{(int)MathF.Round(g * 255):X2}{(int)MathF.Round(b * 255):X2}";
     }
 
     public static class Mathf
@@ -309,11 +316,7 @@ namespace UnityEngine
         public Sprite sprite
         {
             get => _sprite;
-            set
-            {
-                _sprite = value;
-                Screen.Print(this, $"sprite {value}");
-            }
+            set => _sprite = Screen.Print(this, "sprite", value);
         }
     }
 
