@@ -12,7 +12,13 @@ namespace UnityEngine
 {
     internal static class Screen
     {
-        internal static void Print(Object target, string what) => Console.WriteLine($"{target.name}: {what}");
+        /// <summary>Only the loaded scene is drawn: a destroyed or unloaded object shows nothing.</summary>
+        internal static void Print(Object target, string what)
+        {
+            var owner = target as GameObject ?? (target as Component)?.gameObject;
+            if (owner == null || SceneManager.Objects.Contains(owner))
+                Console.WriteLine($"{target.name}: {what}");
+        }
 
         /// <summary>Prints a property's new value and hands it back to be stored.</summary>
         internal static T Print<T>(Object target, string property, T value)

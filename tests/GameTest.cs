@@ -89,6 +89,7 @@ namespace Tests
         {
             Game.Dispose();
             Console.SetOut(_console);
+            Directory.Delete(Application.persistentDataPath, true);
             Assert.DoesNotContain("Exception", _output.ToString());
         }
     }

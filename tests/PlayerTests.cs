@@ -1,3 +1,4 @@
+using System;
 using Entities;
 using TMPro;
 using UnityEngine;
@@ -107,7 +108,7 @@ namespace Tests
             Assert.True(Active("UseHint"));
             Tap("Use");
             Assert.True(Get<Lever>("Lever0").State);
-            Assert.True(typeof(Logic.PlayerUseLogic).IsSerializable);
+            Assert.True(typeof(Logic.PlayerUseLogic).IsDefined(typeof(SerializableAttribute), false));
             Assert.True(Active("Item0"));
             Assert.False(Active("UseHint"));
         }

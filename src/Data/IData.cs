@@ -1,7 +1,7 @@
 namespace Data
 {
     /// <summary>
-    /// Data that GlobalData holds, one instance per type.
+    /// A kind of game data that GlobalData holds; the kinds it saves are ISavableData too.
     /// </summary>
     public interface IData
     {
