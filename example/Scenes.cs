@@ -45,6 +45,7 @@ namespace Example
         public Scenes()
         {
             OnMainThread();
+            foreach (var action in Actions.Values) action.Enable();
             SceneManager.sceneLoaded += Build;
             Application.quitting += OnQuit;
             var installer = new GameObject("ProjectContext").AddComponent<GlobalInstaller>();
@@ -56,8 +57,9 @@ namespace Example
 
         public bool HasQuit { get; private set; }
 
-        /// <summary>The Gameplay scene's input actions by name.</summary>
-        public Dictionary<string, InputAction> Actions { get; private set; } = new();
+        /// <summary>The project-wide input actions by name: every scene shares them, and they start enabled.</summary>
+        public Dictionary<string, InputAction> Actions { get; } = new[] { "Move", "Sprint", "Attack", "Use", "Next", "Pause" }
+            .ToDictionary(n => n, n => new InputAction(n));
 
         public void Dispose()
         {
@@ -191,9 +193,6 @@ namespace Example
 
         private DiContainer BuildGameplay()
         {
-            // Project-wide actions start enabled.
-            Actions = new[] { "Move", "Sprint", "Attack", "Use", "Next", "Pause" }.ToDictionary(n => n, n => new InputAction(n));
-            foreach (var action in Actions.Values) action.Enable();
             var refs = Actions.ToDictionary(a => a.Key, a => InputActionReference.Create(a.Value));
             var playing = new[] { refs["Move"], refs["Sprint"], refs["Attack"], refs["Use"] };
 

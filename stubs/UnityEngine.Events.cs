@@ -1,8 +1,9 @@
 // Stand-in for Unity's UnityEngine.Events (inspector events) and UnityEngine.SceneManagement
-// (scene loading). Loading a scene empties the list of the loaded scene's objects and raises
-// sceneLoaded, which the host answers by building that scene.
+// (scene loading). Loading a scene destroys the loaded scene's objects and raises sceneLoaded,
+// which the host answers by building that scene.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 
 namespace UnityEngine.Events
 {
@@ -38,7 +39,8 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(string sceneName)
         {
-            Objects.Clear();
+            foreach (var gameObject in Objects.ToList())
+                Object.Destroy(gameObject);
             Console.WriteLine($"scene loaded {sceneName}");
             sceneLoaded?.Invoke(sceneName);
         }

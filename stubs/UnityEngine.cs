@@ -44,14 +44,24 @@ namespace UnityEngine
             return original is GameObject ? (T)(Object)clone : (T)(Object)clone.components.ElementAt(source.components.ToList().IndexOf((Component)(Object)original));
         }
 
-        /// <summary>Takes a GameObject out of the loaded scene.</summary>
+        /// <summary>Takes a GameObject out of the loaded scene; its behaviours hear OnDestroy.</summary>
         public static void Destroy(Object obj)
         {
-            if (obj is GameObject gameObject)
-                SceneManager.Objects.Remove(gameObject);
+            if (obj is GameObject gameObject && SceneManager.Objects.Remove(gameObject))
+            {
+                gameObject.destroyed = true;
+                gameObject.SendMessage("OnDestroy");
+            }
         }
 
         public override string ToString() => name;
+    }
+
+    public class MissingReferenceException : Exception
+    {
+        public MissingReferenceException(string message) : base(message)
+        {
+        }
     }
 
     public class GameObject : Object
@@ -72,8 +82,17 @@ namespace UnityEngine
         public bool activeSelf => _active;
         public bool activeInHierarchy => _active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
+        /// <summary>A destroyed object throws when it is used again, as the engine's do.</summary>
+        internal bool destroyed { get; set; }
+
+        private void ThrowIfDestroyed()
+        {
+            if (destroyed) throw new MissingReferenceException($"{name} has been destroyed");
+        }
+
         public void SetActive(bool value)
         {
+            ThrowIfDestroyed();
             if (_active == value) return;
             _active = value;
             Screen.Print(this, value ? "shown" : "hidden");
@@ -95,7 +114,11 @@ namespace UnityEngine
             _components.Insert(index < 0 ? _components.Count : index, component);
         }
 
-        public T GetComponent<T>() => _components.OfType<T>().FirstOrDefault();
+        public T GetComponent<T>()
+        {
+            ThrowIfDestroyed();
+            return _components.OfType<T>().FirstOrDefault();
+        }
 
         /// <summary>
         /// Calls the named method, private or public, on each of the object's behaviours that has
@@ -277,7 +300,7 @@ namespace UnityEngine
 
         /// <summary>Where saves go; the host and the tests may point it elsewhere.</summary>
         public static string persistentDataPath { get; set; } =
-            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "game");
+            Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.DoNotVerify), "game");
 
         public static void Quit()
         {
