@@ -106,12 +106,15 @@ namespace Tests
             Assert.Equal(0, (int)Saved("Stage"));
             Assert.Contains("ATTEMPT #1", Printed());
             Assert.True(Active("Lever0"));
+            Use("Chest0");
+            Assert.False(Active("EndText"));
         }
 
         [Fact]
         public void Pause_blurs_turns_the_actions_off_and_shows_the_menu_then_exits()
         {
             Play();
+            Game.Contact("UseBox", "Chest1", true);
             Tap("Pause");
             Assert.False(Game.Actions["Move"].enabled);
             Game.Wait(350);
@@ -125,15 +128,25 @@ namespace Tests
             Assert.Equal(0, Get<Volume>("Blur").weight, 2);
             Game.Call("PauseManager", "LoadStartScene");
             Assert.True(Active("Menu"));
+            // The actions outlive the scene: the old scene's pause manager and chest stay out of play.
+            Play();
+            Tap("Use");
+            Tap("Pause");
+            Game.Wait(350);
+            Assert.True(Active("PauseMenu"));
         }
 
         [Fact]
-        public void After_the_kill_the_exit_button_is_disabled()
+        public void After_the_kill_the_exit_button_is_disabled_and_the_end_plays_after_a_return_to_the_menu()
         {
             Play(Save(2));
+            Game.Wait(2100);
+            Game.Call("PauseManager", "LoadStartScene");
+            Play();
             Game.Call("God", "Die");
             Game.Wait(900);
             Assert.False(Get<Button>("ExitButton").interactable);
+            Assert.True(Active("EndText"));
         }
     }
 }

@@ -48,13 +48,19 @@ namespace Data
             _saveSystem.Save(_save);
 
             if (_subscribers.TryGetValue(typeof(T), out var subscribers))
-                subscribers();
+                subscribers?.Invoke();
         }
 
 
         public void SubscribeTo<T>(DataEventFunc handler) where T : ISavableData
         {
             _subscribers[typeof(T)] = _subscribers.GetValueOrDefault(typeof(T)) + handler;
+        }
+
+
+        public void UnsubscribeFrom<T>(DataEventFunc handler) where T : ISavableData
+        {
+            _subscribers[typeof(T)] = _subscribers.GetValueOrDefault(typeof(T)) - handler;
         }
 
 

@@ -29,9 +29,22 @@ namespace Entities
         
         private void Start()
         {
-            _inputAction.action.performed += _ => Pause();
+            _inputAction.action.performed += OnPauseInput;
             _globalData.SubscribeTo<SavablePlayerData>(DisableExit);
         }
+
+
+        /// <summary>
+        /// The input action and GlobalData outlive the scene, so their handlers leave with it.
+        /// </summary>
+        private void OnDestroy()
+        {
+            _inputAction.action.performed -= OnPauseInput;
+            _globalData.UnsubscribeFrom<SavablePlayerData>(DisableExit);
+        }
+
+
+        private void OnPauseInput(InputAction.CallbackContext context) => Pause();
         
         
         /// <summary>

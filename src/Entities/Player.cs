@@ -63,6 +63,15 @@ namespace Entities
         }
 
         
+        private void OnDestroy()
+        {
+            foreach (var logic in _playerLogics)
+            {
+                logic.Release();
+            }
+        }
+
+
         public void FixedUpdate()
         {
             // Movement logic is not a MonoBehaviour, so the physics step is forwarded from here.

@@ -80,10 +80,12 @@ namespace Entities
         {
             var data = _globalData.Get<SavablePlayerData>();
             var stage = data.Stage;
-            // A new stage means a new attempt. A change that keeps the same stage only matters
-            // once HasKillGod is set.
+            // A new stage means a new attempt, taken at once so that changes during the sequence
+            // below do not start it again. A change that keeps the same stage only matters at
+            // stage 2, where the boss is killed, once HasKillGod is set.
             if (stage != _lastStage)
             {
+                _lastStage = stage;
                 Reset();
 
                 // Only stages after the first play the win and error sequence, which takes 2 + 1.5
@@ -119,10 +121,9 @@ namespace Entities
                 _attemptText.text = $"ATTEMPT\n#{stage + 1}";
                 await Task.Delay(2000);
                 _attemptCanvas.SetActive(false);
-                _lastStage = stage;
                 SetObjects();
             }
-            else if (data.HasKillGod)
+            else if (data.HasKillGod && stage == 2)
             {
                 EndScreen();
                 await Task.Delay(TimeSpan.FromSeconds(_endScrollTime + 3.5f));
@@ -135,6 +136,14 @@ namespace Entities
                 _globalData.Edit<SavablePlayerData>(x => x.Stage = 0);
                 _lastStage = 0;
             }
+        }
+
+        /// <summary>
+        /// GlobalData outlives the scene, so the handler leaves with it.
+        /// </summary>
+        private void OnDestroy()
+        {
+            _globalData.UnsubscribeFrom<SavablePlayerData>(OnDataChanged);
         }
 
         private void SetObjects()

@@ -5,5 +5,9 @@ namespace Interfaces
     /// </summary>
     public interface IPlayerLogic
     {
+        /// <summary>
+        /// Takes the logic's handlers off the input actions, which outlive the player's scene.
+        /// </summary>
+        void Release();
     }
 }

@@ -24,9 +24,15 @@ namespace Logic {
         [Inject]
         void Construct(Player player) {
             _player = player;
-            _attackReference.action.performed += _ => Attack();
+            _attackReference.action.performed += OnAttackInput;
             _hitBox.HasObjects += b => _hint.SetActive(b);
         }
+
+        public void Release() {
+            _attackReference.action.performed -= OnAttackInput;
+        }
+
+        void OnAttackInput(InputAction.CallbackContext ctx) => Attack();
 
         /// <summary>
         /// Attacks only when nearly stationary (each axis speed at most 0.7) and after _attackDelay

@@ -32,6 +32,14 @@ namespace Logic {
             _currentSpeed = _speed;
         }
 
+        public void Release() {
+            _moveReference.action.started -= Move;
+            _moveReference.action.performed -= Move;
+            _moveReference.action.canceled -= Move;
+            _sprintReference.action.started -= Sprint;
+            _sprintReference.action.canceled -= StopSprint;
+        }
+
         void Sprint(InputAction.CallbackContext ctx) {
             _currentSpeed = _speed * _sprintMultiplier;
             _player.Animator.SetFloat("SpeedMultiplier", _sprintMultiplier);

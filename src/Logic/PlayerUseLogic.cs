@@ -25,10 +25,19 @@ namespace Logic
         {
             _player = player;
             
-            _useReference.action.performed += _ => Use();
+            _useReference.action.performed += OnUseInput;
 
             _useBox.HasObjects += b => _hint.SetActive(b);
         }
+
+
+        public void Release()
+        {
+            _useReference.action.performed -= OnUseInput;
+        }
+
+
+        private void OnUseInput(InputAction.CallbackContext context) => Use();
 
 
         private void Use()
