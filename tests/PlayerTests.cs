@@ -114,14 +114,14 @@ namespace Tests
         }
 
         [Fact]
-        public void Use_hint_asks_the_new_usable_on_enter_and_all_that_stay_on_exit()
+        public void Use_hint_shows_while_any_usable_in_the_use_box_can_be_used()
         {
             Play();
             Game.Call("Lever0", "Use");
             Game.Contact("UseBox", "Chest0", true);
             Assert.True(Active("UseHint"));
             Game.Contact("UseBox", "Lever0", true);
-            Assert.False(Active("UseHint"));
+            Assert.True(Active("UseHint"));
             Game.Contact("UseBox", "Lever0", false);
             Assert.True(Active("UseHint"));
             Game.Contact("UseBox", "Chest0", false);

@@ -105,7 +105,7 @@ namespace Tests
             Game.Wait(6600);
             Assert.Equal(0, (int)Saved("Stage"));
             Assert.Contains("ATTEMPT #1", Printed());
-            Assert.True(Active("Lever0"));
+            Assert.True(Active("Lever0") && Active("Music0"));
             Use("Chest0");
             Assert.False(Active("EndText"));
         }

@@ -25,10 +25,14 @@ namespace Entities
 
         /// <summary>
         /// Crossfades over _transitionTime. _currentIndex changes only after the wait, so a second
-        /// call during a fade still treats the old source as current.
+        /// call during a fade still treats the old source as current. The current source keeps
+        /// playing when asked for again.
         /// </summary>
         public async void ChangeClip(int index)
         {
+            if (index == _currentIndex)
+                return;
+
             _clips[index].gameObject.SetActive(true);
             _clips[index].DOFade(1, _transitionTime);
             _clips[_currentIndex].DOFade(0, _transitionTime);

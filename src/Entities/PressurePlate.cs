@@ -14,6 +14,7 @@ namespace Entities
         private SpriteRenderer _renderer;
 
         private bool _isPressed;
+        private int _heavyBodies;
         private AudioSource _audioSource;
 
         public Action OnPress = () => { };
@@ -44,8 +45,10 @@ namespace Entities
         private void OnTriggerEnter2D(Collider2D other)
         {
             // Only solid colliders tagged Heavy count; trigger colliders are ignored.
+            // With _releaseOnExit, only the first heavy body presses the plate.
             if (!other.isTrigger
-                && other.CompareTag("Heavy"))
+                && other.CompareTag("Heavy")
+                && (!_releaseOnExit || _heavyBodies++ == 0))
             {
                 // Entry toggles rather than sets, so a plate without _releaseOnExit flips on each
                 // new heavy arrival.
@@ -62,7 +65,8 @@ namespace Entities
             // With _releaseOnExit, the plate stays pressed only while a heavy body remains on it.
             if (!other.isTrigger
                 && _releaseOnExit
-                && other.CompareTag("Heavy"))
+                && other.CompareTag("Heavy")
+                && --_heavyBodies == 0)
             {
                 IsPressed = false;
                 ChangeColor(_normalColor);

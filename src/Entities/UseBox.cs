@@ -20,8 +20,8 @@ namespace Entities
             if (usable != null)
             {
                 Usables.Add(usable);
-                // On entry only the new object is asked whether it can be used.
-                HasObjects(usable.CanUse());
+                // On entry every object is asked again, the new one included.
+                HasObjects(Usables.Any(x => x.CanUse()));
             }
         }
 

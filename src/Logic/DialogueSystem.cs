@@ -36,11 +36,11 @@ namespace Logic {
                 action.action.Disable();
             }
 
-            // Shows the first replica at once, before the next action is subscribed, so opening
-            // does not also consume a press.
-            IterateDialogue(default);
-
+            // Subscribed before the first replica shows, so an empty dialogue, which closes at
+            // once, also takes its handler off again.
             _nextReplicaAction.action.performed += IterateDialogue;
+
+            IterateDialogue(default);
         }
 
         public void HideDialogue() {
