@@ -41,8 +41,7 @@ namespace Entities
             _globalData.Edit<SavablePlayerData>(x => x.Items.Add(_item.Id));
 
             // UI child order must match item Ids: Id 2 shows the third child.
-            var uiItem = _uiItemsParent.GetChild(_item.Id);
-            uiItem.gameObject.SetActive(true);
+            _uiItemsParent.GetChild(_item.Id).gameObject.SetActive(true);
             
             GetComponent<SpriteRenderer>().sprite = _usedSprite;
             

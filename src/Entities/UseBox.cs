@@ -32,8 +32,7 @@ namespace Entities
             {
                 Usables.Remove(usable);
                 // On exit every remaining object is checked again.
-                var b = Usables.Count > 0 && Usables.Any(x => x.CanUse());
-                HasObjects(b);
+                HasObjects(Usables.Count > 0 && Usables.Any(x => x.CanUse()));
             }
         }
     }

@@ -17,8 +17,7 @@ namespace Entities
 
         private void Start()
         {
-            var settings = _globalData.Get<SettingsData>();
-            var volume = settings.Volume;
+            var volume = _globalData.Get<SettingsData>().Volume;
             SetVolume(volume);
             _slider.value = volume;
             _slider.onValueChanged.AddListener(SetVolume);

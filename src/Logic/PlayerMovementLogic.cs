@@ -89,8 +89,7 @@ namespace Logic {
         }
 
         void AdjustAnimator(Vector2 dir) {
-            var value = GetAnimatorDirectionValue(dir);
-            _player.Animator.SetFloat("Direction", value);
+            _player.Animator.SetFloat("Direction", GetAnimatorDirectionValue(dir));
         }
 
         /// <summary>
