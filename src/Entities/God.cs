@@ -69,7 +69,7 @@ namespace Entities
                     // blast starts.
                     await System.Threading.Tasks.Task.Delay(200);
                     
-                    if (_hitBox.HitBoxes.Contains(_player))
+                    if (_hitBox.Damageables.Contains(_player))
                     {
                         _player.Damage(1);
                     }

@@ -11,7 +11,7 @@ namespace Entities
         /// There is one entry per entering collider. An object with two colliders is listed twice,
         /// and each exit removes one entry.
         /// </summary>
-        public List<IDamageable> HitBoxes { get; } = new();
+        public List<IDamageable> Damageables { get; } = new();
 
         public Action<bool> HasObjects = _ => { };
 
@@ -21,7 +21,7 @@ namespace Entities
 
             if (component != null)
             {
-                HitBoxes.Add(component);
+                Damageables.Add(component);
                 HasObjects(true);
             }
         }
@@ -33,10 +33,10 @@ namespace Entities
 
             // Exits without a matching enter are ignored.
             if (component != null
-                && HitBoxes.Contains(component))
+                && Damageables.Contains(component))
             {
-                HitBoxes.Remove(component);
-                HasObjects(HitBoxes.Count > 0);
+                Damageables.Remove(component);
+                HasObjects(Damageables.Count > 0);
             }
         }
     }

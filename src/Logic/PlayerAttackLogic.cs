@@ -52,7 +52,7 @@ namespace Logic {
             await Task.Delay(50);
 
             // Copied to an array so Damage may change the hit box contents during the loop.
-            foreach (var damageable in _hitBox.HitBoxes.ToArray()) {
+            foreach (var damageable in _hitBox.Damageables.ToArray()) {
                 damageable.Damage(_attackDamage);
             }
         }
