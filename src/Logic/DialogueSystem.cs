@@ -59,7 +59,7 @@ namespace Logic {
             _afterDialogueEvent?.Invoke();
         }
 
-        void IterateDialogue(InputAction.CallbackContext obj) {
+        void IterateDialogue(InputAction.CallbackContext ctx) {
             // Past the last replica the next press closes the dialogue; an empty list closes it
             // immediately on open.
             if (_currentReplica >= _currentReplicas.Count) {
