@@ -47,8 +47,7 @@ namespace Data
             edit(Get<T>());
             _saveSystem.Save(_save);
 
-            if (_subscribers.TryGetValue(typeof(T), out var subscribers))
-                subscribers?.Invoke();
+            _subscribers.GetValueOrDefault(typeof(T))?.Invoke();
         }
 
 
